@@ -1,0 +1,9 @@
+namespace ObsaDex.ExtensibilityFramework.Plugins
+{
+	public enum FileFormatType
+	{
+		Image,
+		Video,
+		AnimatedGif
+	}
+}

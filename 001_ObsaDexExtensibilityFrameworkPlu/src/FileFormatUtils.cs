@@ -1,0 +1,16 @@
+using System;
+using System.Linq;
+
+namespace ObsaDex.ExtensibilityFramework.Plugins
+{
+	public static class FileFormatUtils
+	{
+		public static FileFormat GetFileFormatFromExtension(string extension)
+		{
+			if (!extension.StartsWith("."))
+				extension = "." + extension;
+
+			return Enum.GetValues(typeof(FileFormat)).Cast<FileFormat>().FirstOrDefault(x => x.GetExtensions().Contains(extension));
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace ObsaDex.CloudServices.Api.Apis.Activation
+{
+    public enum LicenseType
+    {
+        NotSet,
+        SingleUser,
+        MultiUser
+    }
+}
