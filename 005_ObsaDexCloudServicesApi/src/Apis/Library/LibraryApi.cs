@@ -134,6 +134,8 @@ namespace ObsaDex.CloudServices.Api.Apis.Library
                             return "isRelay";
                         case DestinationAction.Captures:
                             return "captures";
+                        case DestinationAction.CreateMedia:
+                            return "createMedia";
                         default:
                             throw new ArgumentOutOfRangeException("actions", string.Format("The destination action {0} was out of range and cannot be serialized", a));
                     }

@@ -1,0 +1,13 @@
+namespace ObsaDex.CloudServices.Api.Apis.Library.Model
+{
+    public enum DestinationAction
+    {
+        NotSet,
+        Share,
+        List,
+        Publish,
+        IsRelay,
+        Captures,
+        CreateMedia
+    }
+}

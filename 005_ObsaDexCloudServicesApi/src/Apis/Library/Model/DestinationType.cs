@@ -1,0 +1,9 @@
+namespace ObsaDex.CloudServices.Api.Apis.Library.Model
+{
+    public enum DestinationType
+    {
+        Unknown,
+        Library,
+        Relay
+    }
+}

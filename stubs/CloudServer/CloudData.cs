@@ -1,0 +1,54 @@
+/*
+ * Stand-in data for stubs/CloudServer: the users, their destinations and publishes, and the jobs
+ * that publishing makes. Loaded from cloud-data.json; "{server}" in an attribute becomes the
+ * server's own base URL.
+ */
+using System.Collections.Generic;
+
+namespace Stubs.CloudServer
+{
+    public class CloudUser
+    {
+        public string AccessToken { get; set; }
+        public string UserName { get; set; }
+        public string DisplayName { get; set; }
+    }
+
+    public class CloudPublish
+    {
+        public string PublishId { get; set; }
+        public string Title { get; set; }
+        public string FileName { get; set; }
+        public string PublishType { get; set; }
+        public string Folder { get; set; }
+        public string ThumbnailUrl { get; set; }
+        public string Url { get; set; }
+    }
+
+    public class CloudDestination
+    {
+        public string Owner { get; set; }
+        public string DestinationId { get; set; }
+        public string Name { get; set; }
+        public string Description { get; set; }
+        public string AccountName { get; set; }
+        public string DestinationType { get; set; }
+        public List<string> ValidActions { get; set; } = new List<string>();
+        public Dictionary<string, string> Attributes { get; set; } = new Dictionary<string, string>();
+        public List<CloudPublish> Publishes { get; set; } = new List<CloudPublish>();
+    }
+
+    public class CloudJob
+    {
+        public string JobId { get; set; }
+        public string Status { get; set; }
+        public List<string> PublishIds { get; set; }
+    }
+
+    public class CloudData
+    {
+        public List<CloudUser> Users { get; set; } = new List<CloudUser>();
+        public List<CloudDestination> Destinations { get; set; } = new List<CloudDestination>();
+        public List<CloudJob> Jobs { get; set; } = new List<CloudJob>();
+    }
+}
