@@ -8,6 +8,11 @@ namespace Relay.Tests
     /// <summary>Starts the stand-in servers of stubs/ in the test process, each on a free port.</summary>
     public static class StubServers
     {
+        public static string NewFolder()
+        {
+            return Path.Combine(Path.GetTempPath(), "relay-tests-" + System.Guid.NewGuid().ToString("N"));
+        }
+
         public static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -17,9 +22,12 @@ namespace Relay.Tests
             return port;
         }
 
-        public static CloudServer StartCloud()
+        /// <summary>The port of RelayLibraryUrl in App.config.</summary>
+        public const int ConfiguredCloudPort = 8429;
+
+        public static CloudServer StartCloud(int port = 0)
         {
-            var server = new CloudServer(FreePort(), Path.Combine(Path.GetDirectoryName(typeof(StubServers).Assembly.Location), "cloud-data.json"));
+            var server = new CloudServer(port == 0 ? FreePort() : port, Path.Combine(Path.GetDirectoryName(typeof(StubServers).Assembly.Location), "cloud-data.json"));
             server.Start();
             return server;
         }

@@ -11,6 +11,7 @@ using ObsaDex.CloudServices.Api.Apis.Library;
 using ObsaDex.CloudServices.Api.Apis.Library.Model;
 using ObsaDex.CloudServices.Api.Apis.Library.Ramone;
 using ObsaDex.CloudServices.Api.OAuth;
+using Relay.Services;
 using RestSharp.Portable;
 using Stubs.CloudServer;
 using Xunit;
@@ -23,14 +24,7 @@ namespace Relay.Tests.CloudApi
 
         public void Dispose() => _server.Dispose();
 
-        private class TokenProvider : IOauth2AccessTokenProvider
-        {
-            public string Token;
-            public string ClientId => "tests";
-            public Task<ObsaDexAccessToken> GetAccessTokenAsync() => Task.FromResult(new ObsaDexAccessToken { AccessToken = Token });
-        }
-
-        private LibraryApi Api(string token = "token-ann") => new LibraryApi(new TokenProvider { Token = token }, new ApiConfig(_server.BaseUrl));
+        private LibraryApi Api(string token = "token-ann") => new LibraryApi(new Oauth2AccessTokenProvider(token), new ApiConfig(_server.BaseUrl));
 
         [Fact]
         public async Task DestinationsAreFilteredByActionsAndTypes()
@@ -130,7 +124,7 @@ namespace Relay.Tests.CloudApi
 
         private static LibraryApi Canned(HttpStatusCode status, string body = "", string link = null)
         {
-            var api = new LibraryApi(new TokenProvider(), new ApiConfig("http://127.0.0.1/"));
+            var api = new LibraryApi(new Oauth2AccessTokenProvider("t"), new ApiConfig("http://127.0.0.1/"));
             api.RestClient = new CannedClient { Status = status, Body = body, Link = link };
             return api;
         }
@@ -165,6 +159,27 @@ namespace Relay.Tests.CloudApi
             Assert.Equal(new Uri("https://base.example/api/next?a=1,2"), links[0].HRef);
             Assert.Equal(new[] { "next", "last" }, links[0].RelationTypes);
             Assert.Equal(new Uri("https://base.example/up"), links[1].HRef);
+        }
+    }
+
+    public class RelayDestinationsServiceTests
+    {
+        [Fact]
+        public void RelayAsksForTheDestinationsWhereMediaCanBeCreated()
+        {
+            using (var server = StubServers.StartCloud(StubServers.ConfiguredCloudPort))
+            {
+                var relay = Assert.Single(new RelayDestinationsService().GetDestinations("token-ann"));
+                Assert.Equal("Team Relay", relay.Description);
+                Assert.Equal(server.BaseUrl + "/relay/rest.ashx", relay.Url);
+                Assert.Equal("9b2d1c4e-0000-4000-8000-0000000000aa", relay.TeamId);
+                Assert.True(relay.FromDestinationApi);
+
+                Assert.Equal(string.Empty, Assert.Single(new RelayDestinationsService().GetDestinations("token-bob")).TeamId);
+                Assert.Throws<RelayDestinationServiceException>(() => new RelayDestinationsService().GetDestinations(" "));
+                var expired = Assert.Throws<AggregateException>(() => new RelayDestinationsService().GetDestinations("token-eve"));
+                Assert.IsType<UnauthorizedException>(expired.InnerException);
+            }
         }
     }
 }

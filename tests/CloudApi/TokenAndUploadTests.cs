@@ -43,12 +43,12 @@ namespace Relay.Tests.CloudApi
         }
 
         [Fact]
-        public void TheThreadSafeProviderAsksOneAtATime()
+        public async Task TheThreadSafeProviderAsksOneAtATime()
         {
             var inner = new SlowProvider();
             using (var provider = new ThreadSafeAccessTokenProvider(inner))
             {
-                var tokens = Task.WhenAll(Enumerable.Range(0, 4).Select(_ => provider.GetAccessTokenAsync())).Result;
+                var tokens = await Task.WhenAll(Enumerable.Range(0, 4).Select(_ => provider.GetAccessTokenAsync()));
                 Assert.All(tokens, t => Assert.Equal("t", t.AccessToken));
                 Assert.Equal("client", provider.ClientId);
             }

@@ -13,6 +13,7 @@ using ObsaDex.ExtensibilityFramework.Composition.Providers;
 using ObsaDex.ExtensibilityFramework.Composition.Security;
 using ObsaDex.ExtensibilityFramework.Plugins;
 using ObsaDex.ExtensibilityFramework.Plugins.Output;
+using Stubs.Host;
 using Xunit;
 
 namespace Relay.Tests.Framework
@@ -81,7 +82,7 @@ namespace Relay.Tests.Framework
         public void FeaturesRegisterAndListTheirModulesByType()
         {
             var contexts = new AppContextProvider();
-            contexts.Add<IPluginContext>(new TempPluginContext());
+            contexts.Add<IPluginContext>(new HostPluginContext(StubServers.NewFolder()));
             var provider = new FeatureProvider { AppContextProvider = contexts };
             var added = 0;
             provider.FeaturesAdded += (s, e) => added++;
@@ -108,7 +109,7 @@ namespace Relay.Tests.Framework
         public void AppContextsAreAddedOnceAndFoundByType()
         {
             var contexts = new AppContextProvider();
-            var context = new TempPluginContext();
+            var context = new HostPluginContext(StubServers.NewFolder());
 
             Assert.False(contexts.TryGetContext<IPluginContext>(out var missing));
             Assert.Null(missing);
@@ -118,7 +119,7 @@ namespace Relay.Tests.Framework
             Assert.Same(context, contexts.GetContext<IPluginContext>());
             Assert.True(contexts.TryGetContext<IPluginContext>(out var found));
             Assert.Same(context, found);
-            Assert.Throws<ArgumentException>(() => contexts.Add<IPluginContext>(new TempPluginContext()));
+            Assert.Throws<ArgumentException>(() => contexts.Add<IPluginContext>(new HostPluginContext(StubServers.NewFolder())));
         }
 
         private class OnlyTestAssembly : ICatalogFilter
@@ -135,7 +136,7 @@ namespace Relay.Tests.Framework
                 Assert.Contains(exported, f => f is TestPlugin);
             }
 
-            var folder = Directory.CreateDirectory(Path.Combine(new TempPluginContext().Root, "catalog")).FullName;
+            var folder = Directory.CreateDirectory(Path.Combine(StubServers.NewFolder(), "catalog")).FullName;
             File.WriteAllText(Path.Combine(folder, "broken.dll"), "not an assembly");
             File.Copy(TestAssemblyPath, Path.Combine(folder, Path.GetFileName(TestAssemblyPath)));
             using (var safe = new SafeDirectoryCatalog(folder))

@@ -1,21 +1,24 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel.Composition;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using ObsaDex.ExtensibilityFramework;
 using ObsaDex.ExtensibilityFramework.Composition;
 using ObsaDex.ExtensibilityFramework.Plugins;
 using ObsaDex.ExtensibilityFramework.Plugins.Output;
+using Stubs.Host;
 using Xunit;
 
 namespace Relay.Tests.Framework
 {
     public class PluginTests
     {
-        private static TestPlugin CreatePlugin(out TempPluginContext context)
+        private static TestPlugin CreatePlugin(out HostPluginContext context)
         {
-            context = new TempPluginContext();
+            context = new HostPluginContext(StubServers.NewFolder());
             var contexts = new AppContextProvider();
             contexts.Add<IPluginContext>(context);
             var plugin = new TestPlugin();
@@ -52,6 +55,7 @@ namespace Relay.Tests.Framework
             Assert.NotEqual(((PluginModule)first).Id, ((PluginModule)added).Id);
         }
 
+        [PartNotDiscoverable]
         private class PluginWithoutMetadata : ObsaDexPlugin
         {
             public override string Name => "none";
@@ -82,15 +86,15 @@ namespace Relay.Tests.Framework
         }
 
         [Fact]
-        public void TheDefaultOutputsFitTheThreadingMode()
+        public async Task TheDefaultOutputsFitTheThreadingMode()
         {
             var output = CreateOutput();
             Assert.Equal(OutputResult.Failed, output.TryOutput(null, null, CancellationToken.None).Single().Result);
-            Assert.Equal(OutputResult.Succeeded, output.TryOutputAsync(null, null, CancellationToken.None).Result.Single().Result);
+            Assert.Equal(OutputResult.Succeeded, (await output.TryOutputAsync(null, null, CancellationToken.None)).Single().Result);
 
             output.Mode = OutputThreadingMode.OutputUsingAsyncAwait;
             Assert.Equal(OutputResult.Succeeded, output.TryOutput(null, null, CancellationToken.None).Single().Result);
-            var failed = output.TryOutputAsync(null, null, CancellationToken.None).Result.Single();
+            var failed = (await output.TryOutputAsync(null, null, CancellationToken.None)).Single();
             Assert.Equal(OutputResult.Failed, failed.Result);
             Assert.NotNull(failed.Message);
         }

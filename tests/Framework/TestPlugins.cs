@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Threading;
 using ObsaDex.ExtensibilityFramework;
 using ObsaDex.ExtensibilityFramework.Plugins;
@@ -8,23 +7,6 @@ using ObsaDex.ExtensibilityFramework.Plugins.Output;
 
 namespace Relay.Tests.Framework
 {
-    /// <summary>A plug-in context whose preference folders lie under a temporary root.</summary>
-    public class TempPluginContext : IPluginContext
-    {
-        public TempPluginContext()
-        {
-            Root = Path.Combine(Path.GetTempPath(), "relay-tests-" + Guid.NewGuid().ToString("N"));
-        }
-
-        public string Root { get; }
-
-        public IntPtr GetParentWindowHwnd() => IntPtr.Zero;
-
-        public string GetPreferencesDirectory(string pluginId) => Directory.CreateDirectory(Path.Combine(Root, pluginId)).FullName;
-
-        public string GetPreferencesDirectory(string pluginId, string moduleId) => Directory.CreateDirectory(Path.Combine(Root, pluginId, moduleId)).FullName;
-    }
-
     [PluginMetadata("{6F1B7C2E-0000-4000-8000-000000000001}")]
     public class TestPlugin : ObsaDexPlugin
     {

@@ -3,6 +3,7 @@
  * RelayDestination entries sorted by Description. The asynchronous library request is waited on
  * with Wait, so its failures arrive wrapped in AggregateException.
  */
+using System.Configuration;
 using System.Linq;
 using ObsaDex.CloudServices.Api.Apis.Library;
 using ObsaDex.CloudServices.Api.Apis.Library.Model;
@@ -20,7 +21,8 @@ namespace Relay.Services
             if(string.IsNullOrWhiteSpace(oauthToken))
                 throw new RelayDestinationServiceException("oauthToken is required");
 
-            const string url = "https://library.cloud.obsadex.com/";
+            // The host's config may point the library elsewhere, such as at a test server.
+            var url = ConfigurationManager.AppSettings["RelayLibraryUrl"] ?? "https://library.cloud.obsadex.com/";
             var accessTokenProvider = new Oauth2AccessTokenProvider(oauthToken);
             var apiConfig = new ObsaDex.CloudServices.Api.Apis.ApiConfig(url);
             var libraryApi = new LibraryApi(accessTokenProvider, apiConfig);

@@ -5,7 +5,6 @@
  */
 using System.Windows;
 using System.Windows.Input;
-using Relay.Annotations;
 using Relay.ViewModels;
 
 namespace Relay.UI
@@ -26,7 +25,7 @@ namespace Relay.UI
             // Initial focus follows the view model's ActiveView at construction time. The main
             // view focuses the title box and the change-destination view focuses the destination
             // list. Any other state sets no focus.
-            if (relayDestinationViewModel.ActiveView == RelayDestinationViewModel.RelayStateGroup.MainState)
+            if (relayDestinationViewModel.ActiveView == RelayDestinationViewModel.RelayStateGroup.SubmitState)
             {
                 PresentationTitle.Focus();
             }

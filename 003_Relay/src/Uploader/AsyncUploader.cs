@@ -69,7 +69,7 @@ namespace Relay.Uploader
             {
                 RelayOutput.UploadResult = new OutputResultInfo
                 {
-                    Result = OutputResult.Error,
+                    Result = OutputResult.Failed,
                     Message = Resources.EX_SERIOUS_ERROR,
                 };
 
@@ -91,7 +91,7 @@ namespace Relay.Uploader
 
                     RelayOutput.UploadResult = new OutputResultInfo
                     {
-                        Result = OutputResult.Success,
+                        Result = OutputResult.Succeeded,
                         ClipboardData = presentationUrl,
                         Message = outputDescription,
                         OpenOutputDestinationAction = () => Process.Start(presentationUrl),
@@ -188,7 +188,7 @@ namespace Relay.Uploader
                 // The GUID in the name keeps each queued file distinct.
                 string filePath = Path.Combine(queuedPresentationDirectory, @"snagit_" + Guid.NewGuid() + ".xml");
 
-                usageDataXmlFactory.SaveJobXml(filePath);
+                jobXmlFactory.SaveJobXml(filePath);
             }
         }
     }

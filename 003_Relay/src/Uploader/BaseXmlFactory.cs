@@ -42,6 +42,11 @@ namespace Relay.Uploader
             }
         }
 
+        public void SaveJobXml(string path)
+        {
+            _xml.Save(path);
+        }
+
         protected XmlAttribute CreateAttribute(string attributeName, string attributeValue)
         {
             XmlAttribute attribute = _xml.CreateAttribute(attributeName);

@@ -40,11 +40,6 @@ namespace Relay.Uploader
                 "</userData>");
         }
 
-        public void SaveJobXml(string path)
-        {
-            _xml.Save(path);
-        }
-
         public override byte[] GetXmlAsByteArray()
         {
             var dataPath = Path.Combine(RelayConfiguration.GetLocalAppPath(), "SubmittedLogSnagit.xml");
