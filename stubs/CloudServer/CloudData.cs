@@ -1,6 +1,7 @@
 /*
- * Stand-in data for stubs/CloudServer: the users, their destinations and publishes, and the jobs
- * that publishing makes. Loaded from cloud-data.json; "{server}" in an attribute becomes the
+ * Stand-in data for stubs/CloudServer: the users (with their Relay sign-in and upload profiles),
+ * their destinations and publishes, the jobs that publishing makes and the Relay server's login
+ * type. Loaded from cloud-data.json; "{server}" in an attribute becomes the
  * server's own base URL.
  */
 using System.Collections.Generic;
@@ -12,6 +13,23 @@ namespace Stubs.CloudServer
         public string AccessToken { get; set; }
         public string UserName { get; set; }
         public string DisplayName { get; set; }
+        public string Password { get; set; }
+        public string AuthCode { get; set; }
+        public List<RelayProfile> Profiles { get; set; } = new List<RelayProfile>();
+    }
+
+    public class RelayProfile
+    {
+        public string Id { get; set; }
+        public string Title { get; set; }
+        public bool SupportsImageUploads { get; set; }
+        public bool SupportsVideoUploads { get; set; }
+    }
+
+    public class RelayLogin
+    {
+        public bool UseObsaDexLogin { get; set; }
+        public string LoginUrl { get; set; }
     }
 
     public class CloudPublish
@@ -50,5 +68,6 @@ namespace Stubs.CloudServer
         public List<CloudUser> Users { get; set; } = new List<CloudUser>();
         public List<CloudDestination> Destinations { get; set; } = new List<CloudDestination>();
         public List<CloudJob> Jobs { get; set; } = new List<CloudJob>();
+        public RelayLogin RelayLogin { get; set; } = new RelayLogin();
     }
 }

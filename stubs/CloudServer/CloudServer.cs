@@ -1,5 +1,6 @@
 /*
- * Stand-in for the cloud Library API, served over HTTP on 127.0.0.1. Routes under /api/v1/:
+ * Stand-in for the cloud Library API and the Relay server, served over HTTP on 127.0.0.1. A POST
+ * to a path ending in rest.ashx goes to RelayEndpoint. Library routes under /api/v1/:
  * GET destinations (filtered by the actions and destination types asked for), GET and DELETE
  * destinations/{id}, GET destinations/{id}/publishes/{id}, POST publishes and GET jobs/{id}. A
  * missing or unknown Bearer token gives 401 and an unknown id 404. Changes stay in memory.
@@ -101,6 +102,11 @@ namespace Stubs.CloudServer
         {
             body = null;
             var path = request.Url.AbsolutePath.TrimEnd('/');
+            if (path.EndsWith("rest.ashx") && request.HttpMethod == "POST")
+            {
+                return RelayEndpoint.Answer(Data, request.ContentType, new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd(), out body);
+            }
+
             const string api = "/api/v1/";
             if (!path.StartsWith(api))
             {
