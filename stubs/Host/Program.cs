@@ -29,7 +29,18 @@ namespace Stubs.Host
             var preferences = args.Length > 1 ? args[1] : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "CaptureHost", "Plugins");
             var features = PluginLoader.Load(Path.GetDirectoryName(hostPath), preferences, hostPath);
 
-            var capture = Describe(Path.GetFullPath(args[0]));
+            FileMetadata capture;
+            try
+            {
+                capture = Describe(Path.GetFullPath(args[0]));
+            }
+            catch (Exception e)
+            {
+                // System.Drawing reports a file that is no image as out of memory, among others.
+                Console.Error.WriteLine("Not an image or video capture: {0} ({1})", args[0], e.Message);
+                return 2;
+            }
+
             foreach (var output in features.GetModules<ObsaDexOutput>())
             {
                 Console.WriteLine("Output: {0} ({1}; images {2}, videos {3})", output.Name, output.Description, output.SupportsImages, output.SupportsVideos);
