@@ -8,7 +8,8 @@ cd "$(dirname "$0")/.."
 dotnet build Relay.sln -nologo -v q >/dev/null
 out=bin/Debug/net48
 mono stubs/CloudServer/$out/CloudServer.exe 8420 & cloud=$!
+sleep 1
 mono stubs/UploaderService/$out/UploaderService.exe http://127.0.0.1:8420/relay/rest.ashx & uploader=$!
 trap 'kill $cloud $uploader 2>/dev/null' EXIT
-sleep 2
+sleep 1
 mono stubs/Host/$out/Host.exe "${1:-stubs/Host/sample-capture.png}"

@@ -1,13 +1,14 @@
 /*
  * Sends one image or video to Relay. Output shows the Submit dialog over the host window; once the
- * dialog has handed the job to AsyncUploader, it waits for UploadCompleted and returns the
- * UploadResult that AsyncUploader leaves. An uploader that is not the proper one gets the update
+ * dialog has handed the job to AsyncUploader, it waits for UploadCompleted off the calling thread,
+ * where AsyncUploader's completion is posted, and returns the UploadResult that AsyncUploader leaves. An uploader that is not the proper one gets the update
  * dialog instead.
  */
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using ObsaDex.ExtensibilityFramework;
 using ObsaDex.ExtensibilityFramework.Plugins;
 using ObsaDex.ExtensibilityFramework.Plugins.Output;
@@ -37,12 +38,12 @@ namespace Relay
         public override bool CanShowOptions => false;
         public override bool CanOutputMultiple => false;
         public override bool HasMenu => false;
-        public override OutputThreadingMode ThreadingMode => OutputThreadingMode.Synchronous;
+        public override OutputThreadingMode ThreadingMode => OutputThreadingMode.OutputUsingAsyncAwait;
 
         public override IEnumerable<FileFormat> SupportedFileFormats =>
             Enum.GetValues(typeof(FileFormat)).Cast<FileFormat>().Where(f => f.IsOfType(FileFormatType.Image) || f.IsOfType(FileFormatType.Video));
 
-        protected override IEnumerable<OutputResultInfo> Output(IEnumerable<FileMetadata> files, IOutputListener listener, CancellationToken cancelToken)
+        protected override async Task<IEnumerable<OutputResultInfo>> OutputAsync(IEnumerable<FileMetadata> files, IOutputListener listener, CancellationToken cancelToken)
         {
             RelayPreferencesReaderWriter.SettingsDirectory = SettingsDirectory;
             var parentHwnd = PluginContext.GetParentWindowHwnd();
@@ -63,9 +64,10 @@ namespace Relay
             var submit = new Submit(viewModel);
             Extensions.CenterWindowInNonWPFParent(parentHwnd, submit);
 
+            UploadResult = new OutputResultInfo();
             if (submit.ShowDialog() == true)
             {
-                UploadCompleted.WaitOne();
+                await Task.Run(() => UploadCompleted.WaitOne());
                 return new List<OutputResultInfo> { UploadResult };
             }
 

@@ -47,7 +47,7 @@ namespace Stubs.Host
                 }
                 catch (ReflectionTypeLoadException e)
                 {
-                    loadable = e.Types.Where(t => t != null && typeof(IFeature).IsAssignableFrom(t)).ToArray();
+                    loadable = e.Types.Where(t => t != null && IsFeature(t)).ToArray();
                 }
                 catch (BadImageFormatException)
                 {
@@ -61,6 +61,19 @@ namespace Stubs.Host
             }
 
             return features;
+        }
+
+        private static bool IsFeature(Type type)
+        {
+            try
+            {
+                return typeof(IFeature).IsAssignableFrom(type);
+            }
+            catch (TypeLoadException)
+            {
+                // A type that loads but whose fields name WPF types, such as an async method's state machine.
+                return false;
+            }
         }
     }
 }

@@ -2,14 +2,15 @@
  * Stand-in for the capture host program, and the program's start:
  *   mono Host.exe CAPTURE_FILE [PREFERENCES_FOLDER]
  * It loads the plug-ins of its own folder, prints each output module, runs every output module
- * that takes the capture's kind of file on it, and prints the results. Host.exe.config points the
- * Relay plug-in at stubs/CloudServer.
+ * that takes the capture's kind of file on it, as the module's ThreadingMode asks, and prints the
+ * results. Host.exe.config points the Relay plug-in at stubs/CloudServer.
  */
 using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using ObsaDex.ExtensibilityFramework.Plugins;
 using ObsaDex.ExtensibilityFramework.Plugins.Output;
 
@@ -17,7 +18,7 @@ namespace Stubs.Host
 {
     public static class Program
     {
-        public static int Main(string[] args)
+        public static async Task<int> Main(string[] args)
         {
             if (args.Length < 1 || !File.Exists(args[0]))
             {
@@ -49,7 +50,10 @@ namespace Stubs.Host
                     continue;
                 }
 
-                foreach (var result in output.TryOutput(new[] { capture }, null, CancellationToken.None))
+                var results = output.ThreadingMode == OutputThreadingMode.OutputUsingAsyncAwait
+                    ? await output.TryOutputAsync(new[] { capture }, null, CancellationToken.None)
+                    : output.TryOutput(new[] { capture }, null, CancellationToken.None);
+                foreach (var result in results)
                 {
                     Console.WriteLine("  {0}: {1} {2}", result.Result, result.Message, result.ClipboardData);
                 }

@@ -20,7 +20,7 @@ namespace Relay.Tests.Relay
             Assert.True(relay.SupportsImages && relay.SupportsVideos);
             Assert.Equal(Enumerable.Range(0, 22).Cast<FileFormat>(), relay.SupportedFileFormats);
             Assert.False(relay.CanOutputMultiple || relay.CanCancel || relay.CanShowOptions || relay.HasMenu);
-            Assert.Equal(OutputThreadingMode.Synchronous, relay.ThreadingMode);
+            Assert.Equal(OutputThreadingMode.OutputUsingAsyncAwait, relay.ThreadingMode);
         }
     }
 }
