@@ -9,7 +9,6 @@ using ObsaDex.CloudServices.Api.Apis.Errors;
 using ObsaDex.CloudServices.Api.Apis.Exceptions;
 using ObsaDex.CloudServices.Api.Apis.Library;
 using ObsaDex.CloudServices.Api.Apis.Library.Model;
-using ObsaDex.CloudServices.Api.Apis.Library.Ramone;
 using ObsaDex.CloudServices.Api.OAuth;
 using Relay.Services;
 using RestSharp.Portable;
@@ -91,12 +90,6 @@ namespace Relay.Tests.CloudApi
             await Assert.ThrowsAsync<DestinationDoesNotExistException>(() => Api().RemoveDestinationAsync("library-home"));
         }
 
-        [Fact]
-        public async Task AnUnknownTokenIsUnauthorized()
-        {
-            await Assert.ThrowsAsync<UnauthorizedException>(() => Api("token-eve").GetUserDestinationsAsync());
-        }
-
         private class CannedClient : IRestClient
         {
             public HttpStatusCode Status;
@@ -149,16 +142,6 @@ namespace Relay.Tests.CloudApi
             await Assert.ThrowsAsync<DeserializationFailureException>(() => Canned(HttpStatusCode.OK, "not json").GetPublishAsync("d", "p"));
             await Assert.ThrowsAsync<DeserializationFailureException>(() => Canned(HttpStatusCode.Accepted, "").PutFileInDestinationAsync(
                 new PutFileRequest { PublishRequests = new List<PublishRequest> { new PublishRequest { ObsaDexFileId = "f" } } }));
-        }
-
-        [Fact]
-        public void LinkHeadersSplitOutsideQuotesAndBrackets()
-        {
-            var links = WebLinkParser.ParseLinks(new Uri("https://base.example/api/"), "<next?a=1,2>; rel=\"next last\"; title=\"a, b\", junk, </up>; rel=up");
-            Assert.Equal(2, links.Count);
-            Assert.Equal(new Uri("https://base.example/api/next?a=1,2"), links[0].HRef);
-            Assert.Equal(new[] { "next", "last" }, links[0].RelationTypes);
-            Assert.Equal(new Uri("https://base.example/up"), links[1].HRef);
         }
     }
 

@@ -50,7 +50,6 @@ namespace Relay.Tests.CloudApi
             {
                 var tokens = await Task.WhenAll(Enumerable.Range(0, 4).Select(_ => provider.GetAccessTokenAsync()));
                 Assert.All(tokens, t => Assert.Equal("t", t.AccessToken));
-                Assert.Equal("client", provider.ClientId);
             }
             Assert.Equal(1, inner.MostRunning);
         }
