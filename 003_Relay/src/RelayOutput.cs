@@ -1,8 +1,9 @@
 /*
- * Sends one image or video to Relay. Output shows the Submit dialog over the host window; once the
- * dialog has handed the job to AsyncUploader, it waits for UploadCompleted off the calling thread,
- * where AsyncUploader's completion is posted, and returns the UploadResult that AsyncUploader leaves. An uploader that is not the proper one gets the update
- * dialog instead.
+ * Sends one image or video to Relay. OutputAsync shows the Submit dialog over the host window; once
+ * the dialog has handed the job to AsyncUploader, it waits for UploadCompleted off the calling
+ * thread, where AsyncUploader's completion is posted, and returns the UploadResult that
+ * AsyncUploader leaves, fresh for each upload. An uploader that is not the proper one gets the
+ * update dialog instead.
  */
 using System;
 using System.Collections.Generic;
