@@ -1,16 +1,20 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace ObsaDex.ExtensibilityFramework.Composition
 {
     internal sealed class WeakEventHandler
     {
-        private readonly WeakReference<EventHandler> _weakHandler;
+        private readonly WeakReference _weakTarget;
+        private readonly MethodInfo _method;
 
         public WeakEventHandler(EventHandler handler)
         {
-            _weakHandler = new WeakReference<EventHandler>(handler);
+            // The delegate itself is only held by the caller, so its target and method are kept instead.
+            _weakTarget = new WeakReference(handler.Target);
+            _method = handler.Method;
         }
 
         public bool Invoke(object sender, EventArgs e)
@@ -27,9 +31,9 @@ namespace ObsaDex.ExtensibilityFramework.Composition
 
         public EventHandler GetTarget()
         {
-            // Get the delegate target. This will return null if the target has been garbage collected.
-            _weakHandler.TryGetTarget(out var result);
-            return result;
+            // Rebuild the delegate on its target. This will return null if the target has been garbage collected.
+            var target = _weakTarget.Target;
+            return target == null && !_method.IsStatic ? null : (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), target, _method);
         }
     }
 
@@ -58,7 +62,7 @@ namespace ObsaDex.ExtensibilityFramework.Composition
         public void Raise(object sender, EventArgs e)
         {
             // Call each handler. If the related object has been GCed, just remove it from the handlers list.
-            foreach (WeakEventHandler weh in _weakEventHandlers.Where(weh => !weh.Invoke(sender, e)).ToArray())
+            foreach (WeakEventHandler weh in _weakEventHandlers.ToArray().Where(weh => !weh.Invoke(sender, e)).ToArray())
             {
                 _weakEventHandlers.Remove(weh);
             }
@@ -72,11 +76,14 @@ namespace ObsaDex.ExtensibilityFramework.Composition
 
     internal sealed class WeakEventHandler<T> where T : EventArgs
     {
-        private readonly WeakReference<EventHandler<T>> _weakHandler;
+        private readonly WeakReference _weakTarget;
+        private readonly MethodInfo _method;
 
         public WeakEventHandler(EventHandler<T> handler)
         {
-            _weakHandler = new WeakReference<EventHandler<T>>(handler);
+            // The delegate itself is only held by the caller, so its target and method are kept instead.
+            _weakTarget = new WeakReference(handler.Target);
+            _method = handler.Method;
         }
 
         public bool Invoke(object sender, T e)
@@ -93,9 +100,9 @@ namespace ObsaDex.ExtensibilityFramework.Composition
 
         public EventHandler<T> GetTarget()
         {
-            // Get the delegate target. This will return null if the target has been garbage collected.
-            _weakHandler.TryGetTarget(out var result);
-            return result;
+            // Rebuild the delegate on its target. This will return null if the target has been garbage collected.
+            var target = _weakTarget.Target;
+            return target == null && !_method.IsStatic ? null : (EventHandler<T>)Delegate.CreateDelegate(typeof(EventHandler<T>), target, _method);
         }
     }
 
@@ -124,7 +131,7 @@ namespace ObsaDex.ExtensibilityFramework.Composition
         public void Raise(object sender, T e)
         {
             // Call each handler. If the related object has been GCed, just remove it from the handlers list.
-            foreach (WeakEventHandler<T> weh in _weakEventHandlers.Where(weh => !weh.Invoke(sender, e)).ToArray())
+            foreach (WeakEventHandler<T> weh in _weakEventHandlers.ToArray().Where(weh => !weh.Invoke(sender, e)).ToArray())
             {
                 _weakEventHandlers.Remove(weh);
             }

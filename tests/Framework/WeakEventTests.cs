@@ -1,5 +1,5 @@
 using System;
-using System.Runtime.CompilerServices;
+using System.Threading;
 using ObsaDex.ExtensibilityFramework.Composition;
 using Xunit;
 
@@ -11,42 +11,71 @@ namespace Relay.Tests.Framework
 
         private void Count(object sender, EventArgs e) => _calls++;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private void AddUnheldHandlers(WeakEvent plain, WeakEvent<EventArgs> generic)
+        private class Subscriber
         {
-            plain.Add(new EventHandler(Count));
-            generic.Add(new EventHandler<EventArgs>(Count));
+            private readonly WeakEventTests _owner;
+
+            public Subscriber(WeakEventTests owner) => _owner = owner;
+
+            public void Count(object sender, EventArgs e) => _owner._calls++;
         }
 
-        [Fact]
-        public void HandlersRunUntilCollectedAndCanBeRemoved()
+        private void AddHandlersOfASubscriberThatGoes(WeakEvent plain, WeakEvent<EventArgs> generic)
         {
-            var plain = new WeakEvent();
-            var generic = new WeakEvent<EventArgs>();
-            EventHandler held = Count;
-            EventHandler<EventArgs> heldGeneric = Count;
-            plain.Add(held);
-            generic.Add(heldGeneric);
+            var subscriber = new Subscriber(this);
+            plain.Add(subscriber.Count);
+            generic.Add(subscriber.Count);
+        }
 
-            plain.Raise(this, EventArgs.Empty);
-            generic.Raise(this, EventArgs.Empty);
-            Assert.Equal(2, _calls);
-
-            plain.Remove(held);
-            generic.Remove(heldGeneric);
-            plain.Raise(this, EventArgs.Empty);
-            generic.Raise(this, EventArgs.Empty);
-            Assert.Equal(2, _calls);
-
-            AddUnheldHandlers(plain, generic);
+        private static void Collect()
+        {
             GC.Collect();
             GC.WaitForPendingFinalizers();
             GC.Collect();
+        }
+
+        [Fact]
+        public void HandlersRunUntilTheirTargetIsCollectedAndCanBeRemoved()
+        {
+            var plain = new WeakEvent();
+            var generic = new WeakEvent<EventArgs>();
+            plain.Add(Count);
+            generic.Add(Count);
+
+            Collect();
             plain.Raise(this, EventArgs.Empty);
             generic.Raise(this, EventArgs.Empty);
             Assert.Equal(2, _calls);
-            GC.KeepAlive(held);
-            GC.KeepAlive(heldGeneric);
+
+            plain.Remove(Count);
+            generic.Remove(Count);
+            plain.Raise(this, EventArgs.Empty);
+            generic.Raise(this, EventArgs.Empty);
+            Assert.Equal(2, _calls);
+
+            // On a thread of its own, so that no stack keeps the subscriber.
+            var adding = new Thread(() => AddHandlersOfASubscriberThatGoes(plain, generic));
+            adding.Start();
+            adding.Join();
+            Collect();
+            plain.Raise(this, EventArgs.Empty);
+            generic.Raise(this, EventArgs.Empty);
+            Assert.Equal(2, _calls);
+        }
+
+        [Fact]
+        public void AHandlerMayRemoveItselfWhileTheEventIsRaised()
+        {
+            var plain = new WeakEvent();
+            EventHandler once = null;
+            once = (sender, e) => { _calls++; plain.Remove(once); };
+            plain.Add(once);
+            plain.Add(Count);
+
+            plain.Raise(this, EventArgs.Empty);
+            Assert.Equal(2, _calls);
+            plain.Raise(this, EventArgs.Empty);
+            Assert.Equal(3, _calls);
         }
     }
 }

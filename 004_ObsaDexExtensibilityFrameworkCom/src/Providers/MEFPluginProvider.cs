@@ -46,6 +46,9 @@ namespace ObsaDex.ExtensibilityFramework.Composition.Providers
         {
             using (var catalog = new AggregateCatalog())
             {
+                // Each call builds a new catalog, which needs the framework's own assembly again.
+                IsCatalogInitialized = false;
+
                 if (trustedAssemblies != null)
                 {
                     InitializeAssemblyCatalogs(trustedAssemblies, catalog);
@@ -56,6 +59,7 @@ namespace ObsaDex.ExtensibilityFramework.Composition.Providers
                     InitializeDirectoryCatalogs(directoryPaths, catalog);
                 }
 
+                _pluginCompositionContainer?.Dispose();
                 _pluginCompositionContainer = new CompositionContainer(catalog);
 
                 _pluginCompositionContainer.ComposeParts(this);
