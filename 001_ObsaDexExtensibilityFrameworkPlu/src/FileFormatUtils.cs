@@ -10,7 +10,8 @@ namespace ObsaDex.ExtensibilityFramework.Plugins
 			if (!extension.StartsWith("."))
 				extension = "." + extension;
 
-			return Enum.GetValues(typeof(FileFormat)).Cast<FileFormat>().FirstOrDefault(x => x.GetExtensions().Contains(extension));
+			return Enum.GetValues(typeof(FileFormat)).Cast<FileFormat?>().FirstOrDefault(x => x.Value.GetExtensions().Contains(extension, StringComparer.OrdinalIgnoreCase))
+				?? throw new ArgumentException("Unknown file extension " + extension, nameof(extension));
 		}
 	}
 }

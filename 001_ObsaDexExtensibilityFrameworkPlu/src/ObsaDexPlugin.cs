@@ -35,6 +35,8 @@ namespace ObsaDex.ExtensibilityFramework.Plugins
 
         public IEnumerable<IFeatureModule> CreateNewSetOfModules()
         {
+            // The saved sets are loaded first, before the new set's settings folder exists.
+            GetModules();
             var newModules = CreateModules(Guid.NewGuid().ToString("B"));
             _modules.AddRange(newModules);
             return newModules;

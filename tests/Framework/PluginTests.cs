@@ -53,6 +53,11 @@ namespace Relay.Tests.Framework
             var added = Assert.Single(plugin.CreateNewSetOfModules());
             Assert.Equal(new[] { first, added }, plugin.GetModules());
             Assert.NotEqual(((PluginModule)first).Id, ((PluginModule)added).Id);
+
+            var fresh = CreatePlugin(out _);
+            var set = Assert.Single(fresh.CreateNewSetOfModules());
+            Assert.Contains(set, fresh.GetModules());
+            Assert.Equal(2, fresh.GetModules().Select(m => ((PluginModule)m).Id).Distinct().Count());
         }
 
         [PartNotDiscoverable]
@@ -134,6 +139,8 @@ namespace Relay.Tests.Framework
             Assert.Equal(FileFormat.TIFF, FileFormatUtils.GetFileFormatFromExtension(".tiff"));
             Assert.Equal(FileFormat.GIF, FileFormatUtils.GetFileFormatFromExtension(".gif"));
             Assert.Equal(FileFormat.MP4, FileFormatUtils.GetFileFormatFromExtension(".mp4"));
+            Assert.Equal(FileFormat.PNG, FileFormatUtils.GetFileFormatFromExtension(".PNG"));
+            Assert.Throws<ArgumentException>(() => FileFormatUtils.GetFileFormatFromExtension(".txt"));
 
             Assert.True(FileFormat.AGIF.IsOfType(FileFormatType.AnimatedGif));
             Assert.False(FileFormat.GIF.IsOfType(FileFormatType.AnimatedGif));

@@ -129,6 +129,10 @@ namespace ObsaDex.ExtensibilityFramework.Plugins.Output
             {
                 return Output(files, listener, cancelToken);
             }
+            catch (OperationCanceledException)
+            {
+                return CancelledResult;
+            }
             catch (Exception e)
             {
                 return FailedResult(e.Message);
@@ -140,6 +144,10 @@ namespace ObsaDex.ExtensibilityFramework.Plugins.Output
             try
             {
                 return await OutputAsync(files, listener, cancelToken);
+            }
+            catch (OperationCanceledException)
+            {
+                return CancelledResult;
             }
             catch (Exception e)
             {
