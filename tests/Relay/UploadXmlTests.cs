@@ -42,7 +42,7 @@ namespace Relay.Tests.Relay
             var file = (XmlElement)job.GetElementsByTagName("file").Cast<XmlNode>().Single();
             Assert.Equal(RelayConfiguration.GetLocalAppRecordingsPath(), Path.GetDirectoryName(file.InnerText));
             Assert.Equal("frames", File.ReadAllText(file.InnerText));
-            Assert.Equal(new[] { "0", "0", "1280", "720", "1234" },
+            Assert.Equal(new[] { "0", "3", "1280", "720", "1234" },
                 new[] { "type", "order", "fileWidth", "fileHeight", "fileDuration" }.Select(file.GetAttribute));
 
             var missing = SnagitPresentation.CreateSnagitImagePresentation("t", "d", new ImageMetadata(capture + ".png", 1, new System.Windows.Size(1, 1), FileFormat.PNG));

@@ -58,6 +58,14 @@ namespace Relay.Tests.Relay
             Assert.False(Pipe().SendUsageData(new PipeRequest("UsageData", Path.Combine(RelayConfiguration.GetLocalAppPath(), "SubmittedLogSnagit.xml")).GetBuffer()));
             Directory.Delete(RelayConfiguration.GetLocalAppRecordingsPath(), true);
             Assert.False(Pipe().SendUploadRequest(job.GetXmlAsByteArray()));
+
+            _uploader.Dispose();
+            using (var server = new PipeServer((method, payload) => "ErrorCode=5;Busy"))
+            {
+                server.Start();
+                Assert.False(Pipe().SendGetPresentationUrlRequest(job.PresentationCreationDateTime, out url, out status));
+                Assert.Equal(5, status);
+            }
         }
 
         [Fact]
@@ -76,6 +84,11 @@ namespace Relay.Tests.Relay
             _uploader.Dispose();
             Assert.False(Pipe().SendSetEndpointRequest("https://third.example/relay/rest.ashx", "t", false));
             Assert.False(Pipe().SendUploadRequest(new PipeRequest("Upload", "<job/>").GetBuffer()));
+            using (var server = new PipeServer((method, payload) => method == "SetEndpoint" ? "FAILED" : "SUCCESS"))
+            {
+                server.Start();
+                Assert.False(Pipe().SendSetEndpointRequest("https://third.example/relay/rest.ashx", "t", false));
+            }
         }
 
         [Fact]

@@ -137,13 +137,13 @@ namespace Relay.Services
                 }
 
                 // Each part is split only at its first '=', so "ErrorCode=0;PresentationUrl=a=b"
-                // gives ErrorCode "0" and PresentationUrl "a=b". Empty parts from trailing ';' are
-                // dropped. A part without '=' or a repeated key throws here, and a missing key
-                // throws KeyNotFoundException on the lookups below.
-                var deserializedResponse = response.Split(';').Where(item => !string.IsNullOrEmpty(item)).Select(item => item.Split(new[] { '=' }, 2)).ToDictionary(item => item[0], item => item[1]);
+                // gives ErrorCode "0" and PresentationUrl "a=b". Parts without '=', such as empty
+                // ones from a trailing ';', are dropped. A repeated key throws here, and a missing
+                // ErrorCode throws KeyNotFoundException below; a missing PresentationUrl stays empty.
+                var deserializedResponse = response.Split(';').Where(item => item.Contains("=")).Select(item => item.Split(new[] { '=' }, 2)).ToDictionary(item => item[0], item => item[1]);
 
                 errorCode = Int32.Parse(deserializedResponse["ErrorCode"]);
-                presentationUrl = deserializedResponse["PresentationUrl"];
+                presentationUrl = deserializedResponse.TryGetValue("PresentationUrl", out var url) ? url : string.Empty;
 
                 // True only for a well-formed absolute URI.
                 return Uri.IsWellFormedUriString(presentationUrl, UriKind.Absolute);
@@ -189,9 +189,9 @@ namespace Relay.Services
         }
 
         /// <summary>
-        /// Sends three requests in a fixed order, each only after the previous one got a reply: the
+        /// Sends three requests in a fixed order, each only after the previous one succeeded: the
         /// endpoint as XML with Sync set to true, then the team id, then the SSL flag as "True" or
-        /// "False". Only the last reply is checked for SUCCESS.
+        /// "False". Each reply must be SUCCESS.
         /// </summary>
         public bool SendSetEndpointRequest(string endpoint, string teamId, bool ignoreSsl)
         {
@@ -209,10 +209,10 @@ namespace Relay.Services
 
             var setEndpoint = new PipeRequest("SetEndpoint", p.ToString());
             var response = string.Empty;
-            if (SendRequest(setEndpoint.GetBuffer(), ref response))
+            if (SendRequest(setEndpoint.GetBuffer(), ref response) && response == "SUCCESS")
             {
                 var setTeamId = new PipeRequest("SetTeamId", teamId);
-                if (SendRequest(setTeamId.GetBuffer(), ref response))
+                if (SendRequest(setTeamId.GetBuffer(), ref response) && response == "SUCCESS")
                 {
                     var setIgnorSslErrors = new PipeRequest("SetIgnoreSslErrors", ignoreSsl.ToString());
                     if (SendRequest(setIgnorSslErrors.GetBuffer(), ref response))
@@ -222,8 +222,8 @@ namespace Relay.Services
                 }
             }
 
-            // Reached only when one of the sends failed. A SUCCESS mismatch on the last reply
-            // returns false above without reloading.
+            // Reached when a send failed or the endpoint or team id was not applied. A SUCCESS
+            // mismatch on the last reply returns false above without reloading.
             _uploaderConfig.LoadDataFromUploaderConfig();
             return false;
         }

@@ -126,6 +126,7 @@ namespace Relay.Uploader
             // branch.
             if (_namedPipeCommunicator.SendUploadRequest(jobXmlFactory.GetXmlAsByteArray()))
             {
+                _namedPipeCommunicator.SendUsageData(usageDataXmlFactory.GetXmlAsByteArray());
                 int status = 0;
                 // Polls at most 100 times (count goes from 0 to 9900 in steps of 100), sleeping
                 // 100 ms each time, so about ten seconds plus call time. The loop stops when a URL
@@ -133,7 +134,6 @@ namespace Relay.Uploader
                 // null and stops the loop.
                 for (int count = 0; count < 10000; count += 100)
                 {
-                    _namedPipeCommunicator.SendUsageData(usageDataXmlFactory.GetXmlAsByteArray());
                     if (_namedPipeCommunicator.SendGetPresentationUrlRequest(creationDateTime, out presentationUrl, out status) || status > 0)
                     {
                         break;

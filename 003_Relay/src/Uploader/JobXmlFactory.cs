@@ -71,8 +71,8 @@ namespace Relay.Uploader
 
                 backedupFile.Path = uniqueBackupFilePath;
 
-                // Send the backup file
-                AddFilesToXML(backedupFile);
+                // Send the backup file, in the order its original name gives.
+                AddFilesToXML(backedupFile, GetFileSequence(originalFileInfo.Name));
             }
         }
 
@@ -112,7 +112,7 @@ namespace Relay.Uploader
             return maxResolution;
         }
 
-        private void AddFilesToXML(SnagitFile file)
+        private void AddFilesToXML(SnagitFile file, string order)
         {
             XmlNodeList fileRecordList = _xml.GetElementsByTagName("files");
 
@@ -123,7 +123,7 @@ namespace Relay.Uploader
                 recordingNode.InnerText = file.Path;
                 // The type attribute holds the numeric value of the file type enum.
                 recordingNode.Attributes.Append(CreateAttribute("type", ((int)file.FileType).ToString()));
-                recordingNode.Attributes.Append(CreateAttribute("order", GetFileSequence(file.Path)));
+                recordingNode.Attributes.Append(CreateAttribute("order", order));
                 recordingNode.Attributes.Append(CreateAttribute("fileWidth", file.FileWidth.ToString()));
                 recordingNode.Attributes.Append(CreateAttribute("fileHeight", file.FileHeight.ToString()));
                 recordingNode.Attributes.Append(CreateAttribute("fileDuration", file.FileDuration.ToString()));

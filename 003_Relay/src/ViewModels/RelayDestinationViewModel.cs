@@ -505,6 +505,7 @@ namespace Relay.ViewModels
                     // saving anything.
                     if (!relayPreferences.IsAuthenticated())
                     {
+                        IsBusy = false;
                         return false;
                     }
 
@@ -542,6 +543,7 @@ namespace Relay.ViewModels
                         // not caught here.
                         RelayLogEvent.SendToEventLog(e, EventLogEntryType.Error);
                         Utils.DisplayWebExceptionErrorMessage(e);
+                        IsBusy = false;
                         return false;
                     }
                 }
