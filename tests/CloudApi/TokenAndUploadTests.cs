@@ -23,6 +23,7 @@ namespace Relay.Tests.CloudApi
 
             token.CreationTime = DateTime.Now.AddHours(-2);
             Assert.True(token.IsExpired());
+            Assert.Null(ObsaDexAccessTokenHelper.ConvertFromStsTokenResponseBody("{\"access_token\":\"c\",\"expires_in\":60,\"token_type\":\"bearer\"}").RefreshToken);
 
             var error = Assert.Throws<InvalidOperationException>(() => ObsaDexAccessTokenHelper.ConvertFromStsTokenResponseBody("{\"error\":\"invalid_grant\"}"));
             Assert.Equal("invalid_grant", error.Message);

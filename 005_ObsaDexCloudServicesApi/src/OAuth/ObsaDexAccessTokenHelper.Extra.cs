@@ -24,7 +24,7 @@ namespace ObsaDex.CloudServices.Api.OAuth
                 AccessToken = json.access_token.ToString(),
                 ExpiresIn = json.expires_in,
                 IsActivated = json.is_activated,
-                RefreshToken = json.refresh_token.ToString(),
+                RefreshToken = ToStringOrNull(json.refresh_token),
                 TokenType = json.token_type.ToString(),
                 ObsadexId = ToStringOrNull(json.obsadex_id),
                 EmailAddress = ToStringOrNull(json.email_address),

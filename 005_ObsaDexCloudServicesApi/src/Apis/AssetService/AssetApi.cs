@@ -76,7 +76,7 @@ namespace ObsaDex.CloudServices.Api.Apis.AssetService
             var uri = string.Format("assets/{0}", collectionName);
             if (!string.IsNullOrWhiteSpace(filter))
             {
-                uri = string.Format("{0}?filter={1}", uri, filter);
+                uri = string.Format("{0}?filter={1}", uri, Uri.EscapeDataString(filter));
             }
 
             var request = new RestRequest

@@ -205,7 +205,11 @@ namespace ObsaDex.CloudServices.Api.Apis.Upload
 
             request.AddParameter("chunkIndex", chunkIndex.ToString(), ParameterType.QueryString);
             var buffer = new byte[sizeInBytes];
-            stream.Read(buffer, 0, sizeInBytes);
+            int read = 0, count;
+            while (read < sizeInBytes && (count = stream.Read(buffer, read, sizeInBytes - read)) > 0)
+            {
+                read += count;
+            }
             request.AddFile("chunkData", buffer, "chunkData");
                                 
             request.ContentCollectionMode = ContentCollectionMode.MultiPartForm;
@@ -241,7 +245,11 @@ namespace ObsaDex.CloudServices.Api.Apis.Upload
                 var length = (int)kvp.Key.SizeInBytes;
                 var buffer = new byte[length];
 
-                kvp.Value.Read(buffer, 0, length);
+                int read = 0, count;
+                while (read < length && (count = kvp.Value.Read(buffer, read, length - read)) > 0)
+                {
+                    read += count;
+                }
                 request.AddFile(key, buffer, key);
             }
 

@@ -258,7 +258,7 @@ namespace ObsaDex.CloudServices.Api.Clients.Upload
                 throw new ArgumentException("DestinationId cannot be null or empty.", "destinationId");
             }
 
-            if (string.IsNullOrWhiteSpace(destinationId))
+            if (string.IsNullOrWhiteSpace(publishId))
             {
                 throw new ArgumentException("PublishId cannot be null or empty.", "publishId");
             }
@@ -386,8 +386,14 @@ namespace ObsaDex.CloudServices.Api.Clients.Upload
                     var localBatch = batch; // Store it in a separate variable so it doesn't capture the loop variable as a closure.
                     var task = Task.Run(async () =>
                     {
-                        await localBatch.UploadToAsync(StorageApi).ConfigureAwait(false);
-                        semaphore.Release();
+                        try
+                        {
+                            await localBatch.UploadToAsync(StorageApi).ConfigureAwait(false);
+                        }
+                        finally
+                        {
+                            semaphore.Release();
+                        }
                     }, token);
                     tasks.Add(task);
                     totalUploadedBytes += localBatch.Size;

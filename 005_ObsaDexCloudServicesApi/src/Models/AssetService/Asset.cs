@@ -3,6 +3,7 @@ using System.Runtime.Serialization;
 
 namespace ObsaDex.CloudServices.Api.Models.AssetService
 {
+    [DataContract]
     public class Asset
     {
         [DataMember(Name="AssetKey")]
