@@ -58,14 +58,6 @@ namespace Relay.Tests.Relay
             Assert.False(Pipe().SendUsageData(new PipeRequest("UsageData", Path.Combine(RelayConfiguration.GetLocalAppPath(), "SubmittedLogSnagit.xml")).GetBuffer()));
             Directory.Delete(RelayConfiguration.GetLocalAppRecordingsPath(), true);
             Assert.False(Pipe().SendUploadRequest(job.GetXmlAsByteArray()));
-
-            _uploader.Dispose();
-            using (var server = new PipeServer((method, payload) => "ErrorCode=5;Busy"))
-            {
-                server.Start();
-                Assert.False(Pipe().SendGetPresentationUrlRequest(job.PresentationCreationDateTime, out url, out status));
-                Assert.Equal(5, status);
-            }
         }
 
         [Fact]
@@ -84,19 +76,14 @@ namespace Relay.Tests.Relay
             _uploader.Dispose();
             Assert.False(Pipe().SendSetEndpointRequest("https://third.example/relay/rest.ashx", "t", false));
             Assert.False(Pipe().SendUploadRequest(new PipeRequest("Upload", "<job/>").GetBuffer()));
-            using (var server = new PipeServer((method, payload) => method == "SetEndpoint" ? "FAILED" : "SUCCESS"))
-            {
-                server.Start();
-                Assert.False(Pipe().SendSetEndpointRequest("https://third.example/relay/rest.ashx", "t", false));
-            }
         }
 
         [Fact]
-        public void TheLoginTypeIsReadInEitherReplyForm()
+        public void TheServicesRepliesAreReadInEachForm()
         {
             _uploader.Dispose();
             var reply = "<rsp><useObsaDexLogin>true</useObsaDexLogin><ObsaDexLoginUrl>https://sso.example/login</ObsaDexLoginUrl></rsp>";
-            using (var server = new PipeServer((method, payload) => method == "GetLoginType" ? reply : "FAILED"))
+            using (var server = new PipeServer((method, payload) => method == "SetEndpoint" ? "FAILED" : reply))
             {
                 server.Start();
                 Assert.True(Pipe().SendGetLoginTypeRequest(out var useObsaDexLogin, out var loginPage));
@@ -108,6 +95,12 @@ namespace Relay.Tests.Relay
                 reply = "<ObsaDexLogin><Enabled>";
                 Assert.False(Pipe().SendGetLoginTypeRequest(out useObsaDexLogin, out loginPage));
                 Assert.Null(useObsaDexLogin);
+
+                reply = "ErrorCode=5;Busy";
+                Assert.False(Pipe().SendGetPresentationUrlRequest("now", out _, out var status));
+                Assert.Equal(5, status);
+                reply = "SUCCESS";
+                Assert.False(Pipe().SendSetEndpointRequest("https://third.example/relay/rest.ashx", "t", false));
             }
         }
 
