@@ -15,7 +15,7 @@ namespace ObsaDex.ExtensibilityFramework.Composition
                 throw new ArgumentException("AppContext type has already been registered: " + typeof(T));
             }
 
-            _contexts[typeof(T)] = (IAppContext)context;
+            _contexts[typeof(T)] = context;
         }
 
         public T GetContext<T>() where T : IAppContext
