@@ -131,7 +131,7 @@ namespace Relay.Services
             var response = string.Empty;
             if (SendRequest(getPresentationUrlRequest.GetBuffer(), ref response))
             {
-                if (response == null || String.IsNullOrEmpty((response)))
+                if (response == null || String.IsNullOrEmpty(response))
                 {
                     return false;
                 }
@@ -242,7 +242,7 @@ namespace Relay.Services
                 {
                     pipeClient.Connect(60);
                     pipeClient.Write(bytes, 0, bytes.Length);
-                    var buffer = new byte[102400];
+                    var buffer = new byte[PipeRequest.PIPEBUFFERBYTES];
                     var bytesRead = pipeClient.Read(buffer, 0, buffer.Length);
                     // A zero-byte read leaves response unchanged and reports failure.
                     if (bytesRead > 0)
