@@ -12,7 +12,6 @@ using System.Net.Security;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
-using Math = System.Math;
 
 namespace Relay.Services
 {
@@ -41,18 +40,18 @@ namespace Relay.Services
             {
                 // Each part is a boundary line, a header naming the key, a blank line and the
                 // value. The closing boundary ends with "--".
-                sb.Append("--REST_MIME_20120113035713\r\n");
+                sb.Append("--" + Boundary + "\r\n");
                 sb.Append("Content-Disposition: form-data; name=\"" + key + "\"\r\n");
                 sb.Append("\r\n");
                 sb.Append(relayRestParameters[key] + "\r\n");
             }
-            sb.Append("--REST_MIME_20120113035713--\r\n");
+            sb.Append("--" + Boundary + "--\r\n");
 
             var szData = sb.ToString();
 
             // This callback is process-wide. It applies to every HTTPS request in the AppDomain
             // and accepts only certificates with no policy errors.
-            ServicePointManager.ServerCertificateValidationCallback = (senderWut, certificate, chain, sslPolicyErrors) => sslPolicyErrors == SslPolicyErrors.None;
+            ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain, sslPolicyErrors) => sslPolicyErrors == SslPolicyErrors.None;
 
             ServicePointManager.Expect100Continue = false;
             var request = (HttpWebRequest)WebRequest.Create(_uploaderConfig.Endpoint);
@@ -117,8 +116,7 @@ namespace Relay.Services
                 }
             }
             var shA1CryptoServiceProvider = new SHA1CryptoServiceProvider();
-            var value1 = new UTF8Encoding();
-            return shA1CryptoServiceProvider.ComputeHash(value1.GetBytes(p)).ToHexString();
+            return shA1CryptoServiceProvider.ComputeHash(new UTF8Encoding().GetBytes(p)).ToHexString();
         }
     }
 }
