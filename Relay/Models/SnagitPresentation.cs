@@ -20,10 +20,7 @@ namespace Relay.Models
             // The casts truncate rather than round: 1234.9 ms becomes 1234, and fractional
             // dimensions lose their fraction.
             var dur = (long)video.Duration.TotalMilliseconds;
-            var height = (int)video.Dimensions.Height;
-            var width = (int)video.Dimensions.Width;
-            var path = video.FilePath;
-            
+
             var newPresentation = new SnagitPresentation
             {
                 Duration = dur,
@@ -33,10 +30,10 @@ namespace Relay.Models
             var file = new SnagitFile
             {
                 FileDuration = dur,
-                FileHeight = height,
+                FileHeight = (int)video.Dimensions.Height,
                 FileType = RelayFileType.ScreenRecordingFile,
-                FileWidth = width,
-                Path = path
+                FileWidth = (int)video.Dimensions.Width,
+                Path = video.FilePath
             };
             newPresentation.RecordingFiles.Add(file);
             return newPresentation;
@@ -44,8 +41,6 @@ namespace Relay.Models
 
         public static SnagitPresentation CreateSnagitImagePresentation(string title, string description, ImageMetadata image)
         {
-            var path = image.FilePath;
-
             // Images carry no duration, so both the presentation and its file use 0.
             var newPresentation = new SnagitPresentation
             {
@@ -59,7 +54,7 @@ namespace Relay.Models
                 FileHeight = (int)image.Dimensions.Height,
                 FileWidth = (int)image.Dimensions.Width,
                 FileType = RelayFileType.ImageFile,
-                Path = path
+                Path = image.FilePath
             };
             newPresentation.RecordingFiles.Add(file);
             return newPresentation;

@@ -67,12 +67,10 @@ namespace Relay.Uploader
 
                 File.Copy(file.Path, uniqueBackupFilePath);
 
-                var backedupFile = file;
-
-                backedupFile.Path = uniqueBackupFilePath;
+                file.Path = uniqueBackupFilePath;
 
                 // Send the backup file, in the order its original name gives.
-                AddFilesToXML(backedupFile, GetFileSequence(originalFileInfo.Name));
+                AddFilesToXML(file, GetFileSequence(originalFileInfo.Name));
             }
         }
 
