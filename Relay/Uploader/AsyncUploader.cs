@@ -164,8 +164,8 @@ namespace Relay.Uploader
                 if (!Uri.IsWellFormedUriString(presentationUrl, UriKind.Absolute))
                 {
                     bool? useOAuth;
-                    string preferencesUrl;
-                    _namedPipeCommunicator.SendGetLoginTypeRequest(out useOAuth, out preferencesUrl);
+                    string loginUrl;
+                    _namedPipeCommunicator.SendGetLoginTypeRequest(out useOAuth, out loginUrl);
                     presentationUrl = useOAuth == true ?
                         null :
                         uploaderConfig.EndpointForHyperlink;

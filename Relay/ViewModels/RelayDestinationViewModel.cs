@@ -427,7 +427,7 @@ namespace Relay.ViewModels
                         if (task.IsFaulted)
                         {
                             DialogResult = false;
-                            MessageBox.Show(Relay.Properties.Resources.SESSION_EXPIRED,
+                            MessageBox.Show(Resources.SESSION_EXPIRED,
                                 Resources.ERROR_TITLE, MessageBoxButton.OK, MessageBoxImage.Warning);
 
                         }
@@ -494,8 +494,8 @@ namespace Relay.ViewModels
                 if (task.IsFaulted)
                 {
                     DialogResult = false;
-                    MessageBox.Show(Relay.Properties.Resources.SESSION_EXPIRED,
-                        Relay.Properties.Resources.ERROR_TITLE, MessageBoxButton.OK, MessageBoxImage.Warning);
+                    MessageBox.Show(Resources.SESSION_EXPIRED,
+                        Resources.ERROR_TITLE, MessageBoxButton.OK, MessageBoxImage.Warning);
                 }
                 else if (!task.IsCanceled)
                 {
